@@ -20,7 +20,7 @@ using Android.Util;
 
 namespace EmulatorUltra
 {
-    [Activity(Label = "Emulator Ultra", Icon = "@mipmap/ic_launcher", NoHistory = true, Theme = "@style/Theme.Design", ConfigurationChanges = ConfigChanges.SmallestScreenSize | ConfigChanges.ScreenSize | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.Orientation)]
+    [Activity(Label = "Emulator Ultra", Icon = "@mipmap/ic_launcher", MainLauncher = true, NoHistory = true, Theme = "@style/Theme.Design", ConfigurationChanges = ConfigChanges.SmallestScreenSize | ConfigChanges.ScreenSize | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.Orientation)]
     [IntentFilter(new string[] { "android.intent.action.VIEW" }, Categories = new string[] { "android.intent.category.DEFAULT", "android.intent.category.BROWSABLE" }, DataScheme = "emulatorultra")]
 
 

@@ -1,0 +1,7 @@
+namespace EmulatorUltra
+{
+    public interface IPackageName
+    {
+        string PackageName { get; }
+    }
+}
