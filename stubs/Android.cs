@@ -37,7 +37,7 @@ namespace Android.Content.PM
 {
     [Flags]
     public enum ConfigChanges { Orientation = 0x80, ScreenLayout = 0x100, UiMode = 0x200, ScreenSize = 0x400, SmallestScreenSize = 0x800 }
-    public enum Permission { Denied = -1, Granted }
+    public enum Permission { }
 }
 
 namespace Android.OS
