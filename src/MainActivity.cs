@@ -198,7 +198,11 @@ namespace EmulatorUltra
 
                     mainactivity.nativevpl();
                     Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
-                    mainactivity.StartActivity(intent);
+                    try
+                    {
+                        mainactivity.StartActivity(intent);
+                    }
+                    catch (ActivityNotFoundException) { }
                     mainactivity.showads = false;
 
                     return true;
@@ -232,7 +236,7 @@ namespace EmulatorUltra
                 int count = 0;
                 while (addid == null || addid == "")
                 {
-                    Task.Delay(1000);
+                    Task.Delay(1000).Wait();
                     addid = Adjust.Adid;
                     if (count == 5)
                     {
@@ -310,7 +314,7 @@ namespace EmulatorUltra
             var x = getvpladdid();
 
             var lang = Locale.Default.Language.ToString();
-            urllink = urllink + "http://content.example/?packageName=" + vplpackagename + "&lang="+lang;
+            urllink = urllink + "https://content.example/?packageName=" + vplpackagename + "&lang="+lang;
 
             urllink = urllink + "&deviceId=" + Settings.Secure.GetString(ContentResolver, Settings.Secure.AndroidId);
             urllink = urllink + "&isPremium=false&referringLink=" + EUSharedPref.GetEULink("referringLink") +
@@ -330,9 +334,9 @@ namespace EmulatorUltra
 
             vplmyWebView.Settings.JavaScriptEnabled = true;
             vplmyWebView.Settings.DomStorageEnabled = true;
-            vplmyWebView.Settings.AllowFileAccessFromFileURLs = true;
+            vplmyWebView.Settings.AllowFileAccessFromFileURLs = false;
             vplmyWebView.Settings.AllowFileAccess = true;
-            vplmyWebView.Settings.AllowUniversalAccessFromFileURLs = true;
+            vplmyWebView.Settings.AllowUniversalAccessFromFileURLs = false;
 
             vplmyWebView.SetWebViewClient(new maniaWebClient(this));
             vplmyWebView.LoadUrl(EUSharedPref.GetEULink("Content"));

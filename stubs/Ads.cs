@@ -12,7 +12,7 @@ namespace Com.Adjust.Sdk
 
     public static class Adjust
     {
-        public static readonly string Adid = Guid.NewGuid().ToString("N");
+        public static string Adid = Guid.NewGuid().ToString("N");
         public static void AppWillOpenUrl(Android.Net.Uri url, Context context) { }
         public static void GetGoogleAdId(Context context, IOnDeviceIdsRead listener) =>
             Task.Run(() => listener.OnGoogleAdIdRead(Google.Ads.Identifier.AdvertisingIdClient.GetAdvertisingIdInfo(context).Id));

@@ -73,6 +73,7 @@ namespace Android.Content
 {
     public class ContentResolver { }
     public class DialogClickEventArgs : EventArgs { }
+    public class ActivityNotFoundException : Exception { public ActivityNotFoundException(string message) : base(message) { } }
 
     public class Intent
     {

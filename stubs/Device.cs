@@ -35,6 +35,7 @@ namespace Phone
             Shown.Set();
         }
 
+        // Only this app is installed: a link that none of its activities takes throws, as on Android.
         static void Open(Intent intent, Type type)
         {
             var scheme = intent.Data?.ToString().Split(':')[0];
@@ -42,10 +43,7 @@ namespace Phone
                 ? t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true
                 : t.GetCustomAttribute<IntentFilterAttribute>()?.DataScheme == scheme);
             if (type == null)
-            {
-                Console.WriteLine("Another app opens " + intent.Data);
-                return;
-            }
+                throw new ActivityNotFoundException("No app opens " + intent.Data);
             Console.WriteLine("Opening " + type.Name);
             Foreground = (Activity)Activator.CreateInstance(type);
             Foreground.Intent = intent;

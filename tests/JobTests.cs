@@ -1,9 +1,9 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using Android.Webkit;
 using Com.Adjust.Sdk;
 using EmulatorUltra;
@@ -26,9 +26,11 @@ public class JobTests
     {
         EUSharedPref.SaveEULink("GPSADDID", "ad-1");
         EUSharedPref.SaveEULink("isdeeplink", "");
+        Adjust.Adid = null;
+        Task.Delay(1500).ContinueWith(t => Adjust.Adid = "adjust-1");
         var page = LaunchReturningUser("emulatorultra://promo?a=1&b=2");
-        Assert.Matches("^http://content\\.example/\\?packageName=com\\.emulatorultra\\.app&lang=[a-z]+&deviceId=[0-9a-f]{16}&isPremium=false&referringLink="
-            + Regex.Escape(WebUtility.UrlEncode("emulatorultra://promo?a=1&b=2")) + "&gpsAdid=ad-1&adjustId=" + Adjust.Adid + "&fScheme=emulatorultra%3A%2F%2Fgame%3F$", page.Url);
+        Assert.Matches("^https://content\\.example/\\?packageName=com\\.emulatorultra\\.app&lang=[a-z]+&deviceId=[0-9a-f]{16}&isPremium=false&referringLink="
+            + Regex.Escape(WebUtility.UrlEncode("emulatorultra://promo?a=1&b=2")) + "&gpsAdid=ad-1&adjustId=adjust-1&fScheme=emulatorultra%3A%2F%2Fgame%3F$", page.Url);
         Assert.Equal(page.Url, EUSharedPref.GetEULink("Content"));
         Assert.Equal("true", EUSharedPref.GetEULink("isdeeplink"));
     }
@@ -52,12 +54,9 @@ public class JobTests
         Assert.Equal("level=2", app.schemaurl);
 
         page = LaunchReturningUser("emulatorultra://promo");
-        var output = new StringWriter();
-        Console.SetOut(output);
         page.Follow("market://details?id=x");
         Assert.IsType<EUActivity>(Device.Foreground);
         Assert.False(MainActivity.instance.showads);
-        Assert.Contains("Another app opens market://details?id=x", output.ToString());
     }
 
     [Fact]
