@@ -8,15 +8,12 @@ using Android.Runtime;
 using Android.OS;
 using Xamarin.Essentials;
 using Android.Webkit;
-using Android.Net;
 using Android.Widget;
-using Java.Net;
 using System.Net;
 using Com.Adjust.Sdk;
 using Java.Util;
 using Android.Provider;
 using Google.Ads.Identifier;
-using Android.Util;
 
 namespace EmulatorUltra
 {

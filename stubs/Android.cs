@@ -9,8 +9,6 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 
-namespace Android.Util { }
-namespace Java.Net { }
 namespace Java.Lang { public class Object { } }
 namespace Android.Runtime { public class GeneratedEnumAttribute : Attribute { } }
 
