@@ -40,14 +40,13 @@ namespace EmulatorUltra
             base.OnCreate(savedInstanceState);
 
             Platform.Init(this, savedInstanceState);
-            Intent intent = Intent;
             instance = this;
-            var uri = intent.Data;
+            var uri = Intent.Data;
             Adjust.AppWillOpenUrl(uri, this);
             Adjust.GetGoogleAdId(this, this);
             PackageNameDroid packageName = new PackageNameDroid();
             vplpackagename = packageName.PackageName;
-            var x = getvpladdid();
+            getvpladdid();
             try
             {
                 if (uri != null && uri.ToString() != "")
@@ -121,8 +120,8 @@ namespace EmulatorUltra
                     var adinfo = AdvertisingIdClient.GetAdvertisingIdInfo(mamainactivity);
                     var maadid = adinfo.Id;
                     mamainactivity.vplAdid = maadid.ToString();
-                    EUSharedPref.SaveEULink("GPSADDID", maadid.ToString());
-                    return maadid.ToString();
+                    EUSharedPref.SaveEULink("GPSADDID", maadid);
+                    return maadid;
                 }
                 catch
                 {
@@ -228,8 +227,7 @@ namespace EmulatorUltra
 
             try
             {
-                string addid = "";
-                addid = Adjust.Adid;
+                string addid = Adjust.Adid;
                 int count = 0;
                 while (addid == null || addid == "")
                 {
@@ -307,15 +305,14 @@ namespace EmulatorUltra
         {
             vplAdid = EUSharedPref.GetEULink("GPSADDID");
 
-            string urllink = "";
-            var x = getvpladdid();
+            var adjustId = getvpladdid();
 
-            var lang = Locale.Default.Language.ToString();
-            urllink = urllink + "https://content.example/?packageName=" + vplpackagename + "&lang="+lang;
+            var lang = Locale.Default.Language;
+            string urllink = "https://content.example/?packageName=" + vplpackagename + "&lang="+lang;
 
             urllink = urllink + "&deviceId=" + Settings.Secure.GetString(ContentResolver, Settings.Secure.AndroidId);
             urllink = urllink + "&isPremium=false&referringLink=" + EUSharedPref.GetEULink("referringLink") +
-             "&gpsAdid=" + vplAdid + "&adjustId=" + x;
+             "&gpsAdid=" + vplAdid + "&adjustId=" + adjustId;
             urllink += "&fScheme=emulatorultra%3A%2F%2Fgame%3F";
             EUSharedPref.SaveEULink("Content", urllink);
             vplopenwebview();
