@@ -11,7 +11,7 @@ using Phone;
 using Xunit;
 
 // One class: the tests share the phone's foreground activity and the preferences file.
-public class JobTests
+public class AppTests
 {
     static WebView LaunchReturningUser(string link)
     {
